@@ -40,6 +40,7 @@ namespace MyVideoViewerClient
             // Routes page key presses to the carousel so the keyboard can move through items.
             this.KeyDown += flowControl.OnKeyDown;
             flowControl.SelectedItemChanged += flowControl_SelectedItemChanged;
+            slider.ValueChanged += (sender, e) => flowControl.SelectedIndex = (int)e.NewValue;
 
             media.MediaEnded += new RoutedEventHandler(media_MediaEnded);
             media.MediaFailed += new EventHandler<ExceptionRoutedEventArgs>(media_MediaFailed);
@@ -89,6 +90,7 @@ namespace MyVideoViewerClient
         void flowControl_SelectedItemChanged(object index)
         {
             detailsGrid.DataContext = flowControl.SelectedItem;
+            slider.Value = (int)index;
         }
 
         void MainPage_Loaded(object sender, RoutedEventArgs e)
