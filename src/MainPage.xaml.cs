@@ -135,9 +135,8 @@ namespace MyVideoViewerClient
 
         private void AssignItems()
         {
-            // Caps the carousel at Range items; GetRange throws if Range is negative, e.g. Range
-            // -1 with 10 trailers.
-            int count = range < trailers.Count ? range : trailers.Count;
+            // Caps the carousel at Range items; a negative Range gives none.
+            int count = Math.Max(0, range < trailers.Count ? range : trailers.Count);
             flowControl.ItemsSource = trailers.GetRange(0, count);
             // An empty list gives count 0 and a slider maximum of -1.
             slider.Maximum = count - 1;
@@ -178,6 +177,7 @@ namespace MyVideoViewerClient
             MovieTrailer movie = flowControl.SelectedItem as MovieTrailer;
             if (movie != null)
             {
+                firstTry = false;
                 if (playHighDef.IsChecked.Value)
                 {
                     // Only the high-definition path arms the fallback, so a failure in standard

@@ -40,6 +40,8 @@ public class PageTests
         host.Input("set rangeTextBox Text 2");
         host.Input("set rangeTextBox Text two");
         Assert.Equal(2, Find("flowControl").ItemsSource.Count);
+        host.Input("set rangeTextBox Text -1");
+        Assert.Empty(Find("flowControl").ItemsSource);
     }
 
     [Fact]
